@@ -47,7 +47,7 @@ namespace Autodesk.Inventor.IPC.TestFramework
             if (subBtnItem != null && subBtnItem.GetRoot() != null)
             {
                 //fire the notify based on the item
-                InvokeMethod("fire_NotifyEvent", new object[] {EUIMNotifyCode.UIMNotifCodeClick, subBtnItem, null});
+                InvokeMethod("fire_NotifyEvent", new object[] {EUIMNotifyCode.UIMNotifCodeClick, subBtnItem, null, null});
                 return;
             }
             else

@@ -1,10 +1,11 @@
-using Autodesk.UIModel;
 using System;
 using System.Globalization;
 using System.Text;
 
 namespace Autodesk.Inventor.UIModel.PropertyPanel.MarkingCmd
 {
+    using Autodesk.UIModel;
+
     class MarkingListViewItemFactory : UIMListViewItemFactory
     {
         public static MarkingListViewItemFactory Instance { get; } = new MarkingListViewItemFactory();

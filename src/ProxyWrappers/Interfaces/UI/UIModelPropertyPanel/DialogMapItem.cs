@@ -49,6 +49,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
     class DialogManager
     {
         public static DialogManager x => _x;
+        public static DialogManager Instance => _x;
 
         private static DialogManager _x = new DialogManager();
 

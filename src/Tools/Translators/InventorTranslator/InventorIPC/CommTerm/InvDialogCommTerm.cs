@@ -621,6 +621,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             }
 
             UIMItemBindingUtil.CreateDefaultBindings(uiPanel);
+            uiPanel.SetNotifier(InvControlEventNotifiers.NewNGx);
         }
 
         [MessageHandlerEx]
