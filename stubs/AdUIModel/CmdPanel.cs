@@ -178,14 +178,14 @@ namespace Autodesk.UIModel
 
     public bool IsContextMenuItemChecked(string menuItemId)
     {
-      UIMContextMenuItem menuItem = null;
+      UIMContextMenuItem menuItem = ContextMenu?.Find(menuItemId, true) as UIMContextMenuItem;
       ForEach(x => menuItem = menuItem ?? x.ContextMenu?.Find(menuItemId, true) as UIMContextMenuItem);
       return menuItem != null && menuItem.IsChecked;
     }
 
     public void ShowContextMenu(UIElement placementTarget, Action closed)
     {
-      FocusedItem?.ContextMenu?.ShowContextMenu(placementTarget, closed);
+      ContextMenu?.ShowContextMenu(placementTarget, closed);
     }
 
     public void SetIsActiveTabPane(bool bIsActiveTabPane)

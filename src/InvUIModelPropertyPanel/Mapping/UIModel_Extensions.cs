@@ -29,13 +29,24 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
       return panel?.Find(itemName, true) as T;
     }
 
+    static void _Do<T>(UIMCmdPanel panel, string itemName, Action<T> action) where T : UIMItem
+    {
+      T item = _Find<T>(panel, itemName);
+      if (item != null)
+        action(item);
+    }
+
     #region Items
 
     public static void SetItemText(UIMCmdPanel panel, string itemName, string text)
     {
       UIMItem item = _Find<UIMItem>(panel, itemName);
       if (item is UIMEditor)
+      {
+        // As WM_SETTEXT: the caret goes back to the start.
         ((UIMEditor)item).Value = text;
+        ((UIMEditor)item).Selection = new UIMEditorSelection(0, 0);
+      }
       else if (item != null)
         item.Text = text;
     }
@@ -55,16 +66,12 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void SetItemLabel(UIMCmdPanel panel, string itemName, string label)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.Text = label;
+      _Do<UIMItem>(panel, itemName, item => item.Text = label);
     }
 
     public static void EnableItem(UIMCmdPanel panel, string itemName, bool bEnable)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.IsEnabled = bEnable;
+      _Do<UIMItem>(panel, itemName, item => item.IsEnabled = bEnable);
     }
 
     public static bool IsItemEnabled(UIMCmdPanel panel, string itemName)
@@ -74,9 +81,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void ShowItem(UIMCmdPanel panel, string itemName, bool bShow, bool bCollapseIfNotShow)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.Visibility = bShow ? Visibility.Visible : (bCollapseIfNotShow ? Visibility.Collapsed : Visibility.Hidden);
+      _Do<UIMItem>(panel, itemName, item => item.Visibility = bShow ? Visibility.Visible : (bCollapseIfNotShow ? Visibility.Collapsed : Visibility.Hidden));
     }
 
     public static bool IsItemVisibile(UIMCmdPanel panel, string itemName)
@@ -86,86 +91,62 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void SetFocus(UIMCmdPanel panel, string itemName, string uiCtx)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        panel.FocusedItem = item;
+      _Do<UIMItem>(panel, itemName, item => panel.FocusedItem = item);
     }
 
     public static void SetIsActive(UIMCmdPanel panel, string itemName, bool bIsActive)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.IsActive = bIsActive;
+      _Do<UIMItem>(panel, itemName, item => item.IsActive = bIsActive);
     }
 
     public static void SetState(UIMCmdPanel panel, string itemName, int nState)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.State = nState;
+      _Do<UIMItem>(panel, itemName, item => item.State = nState);
     }
 
     public static void SetClientState(UIMCmdPanel panel, string itemName, int nState)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.ClientState = nState;
+      _Do<UIMItem>(panel, itemName, item => item.ClientState = nState);
     }
 
     public static void SetToolTip(UIMCmdPanel panel, string itemName, string toolTip)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.ToolTip = toolTip;
+      _Do<UIMItem>(panel, itemName, item => item.ToolTip = toolTip);
     }
 
     public static void SetErrorToolTip(UIMCmdPanel panel, string itemName, string toolTip)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.ErrorToolTip = toolTip;
+      _Do<UIMItem>(panel, itemName, item => item.ErrorToolTip = toolTip);
     }
 
     public static void SetImageUri(UIMCmdPanel panel, string itemName, Uri imageUri)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.ImageUri = imageUri;
+      _Do<UIMItem>(panel, itemName, item => item.ImageUri = imageUri);
     }
 
     public static void ShowImage(UIMCmdPanel panel, string itemName, bool bShow)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.ShowImage = bShow;
+      _Do<UIMItem>(panel, itemName, item => item.ShowImage = bShow);
     }
 
     public static void SetContextMenu(UIMCmdPanel panel, string itemName, UIMContextMenu contextMenu)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.ContextMenu = contextMenu;
+      _Do<UIMItem>(panel, itemName, item => item.ContextMenu = contextMenu);
     }
 
     public static void OnBeginItemCmd(UIMCmdPanel panel, string itemName)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.IsInItemCmd = true;
+      _Do<UIMItem>(panel, itemName, item => item.IsInItemCmd = true);
     }
 
     public static void OnEndItemCmd(UIMCmdPanel panel, string itemName)
     {
-      UIMItem item = _Find<UIMItem>(panel, itemName);
-      if (item != null)
-        item.IsInItemCmd = false;
+      _Do<UIMItem>(panel, itemName, item => item.IsInItemCmd = false);
     }
 
     public static void OpenExpander(UIMCmdPanel panel, string itemName, bool bOpen)
     {
-      UIMExpander expander = _Find<UIMExpander>(panel, itemName);
-      if (expander != null)
-        expander.IsExpanded = bOpen;
+      _Do<UIMExpander>(panel, itemName, expander => expander.IsExpanded = bOpen);
     }
 
     public static bool IsExpanderOpened(UIMCmdPanel panel, string itemName)
@@ -184,9 +165,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void CheckButton(UIMCmdPanel panel, string itemName, UInt32 check)
     {
-      UIMCheckBox checkBox = _Find<UIMCheckBox>(panel, itemName);
-      if (checkBox != null)
-        checkBox.IsChecked = check == BST_INDETERMINATE ? null : (bool?)(check == BST_CHECKED);
+      _Do<UIMCheckBox>(panel, itemName, checkBox => checkBox.IsChecked = check == BST_INDETERMINATE ? null : (bool?)(check == BST_CHECKED));
     }
 
     public static UInt32 IsButtonChecked(UIMCmdPanel panel, string itemName)
@@ -337,9 +316,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void RVECSetParameterName(UIMCmdPanel panel, string itemName, string paramName)
     {
-      UIMRvec rvec = _Find<UIMRvec>(panel, itemName);
-      if (rvec != null)
-        rvec.ParameterName = paramName;
+      _Do<UIMRvec>(panel, itemName, rvec => rvec.ParameterName = paramName);
     }
 
     public static string RVECGetParameterName(UIMCmdPanel panel, string itemName)
@@ -352,9 +329,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
     /// </summary>
     public static void RVECSetToleranceValueChanged(UIMCmdPanel panel, string itemName)
     {
-      UIMRvec rvec = _Find<UIMRvec>(panel, itemName);
-      if (rvec != null)
-        panel.fire_NotifyEvent(EUIMNotifyCode.RequestTolValue, rvec);
+      _Do<UIMRvec>(panel, itemName, rvec => panel.fire_NotifyEvent(EUIMNotifyCode.RequestTolValue, rvec));
     }
 
     public static UIMRvecRange RVECGetRange(UIMCmdPanel panel, string itemName)
@@ -364,9 +339,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void SetIsValueDriven(UIMCmdPanel panel, string itemName, bool isValueDriven)
     {
-      UIMRvec rvec = _Find<UIMRvec>(panel, itemName);
-      if (rvec != null)
-        rvec.IsValueDriven = isValueDriven;
+      _Do<UIMRvec>(panel, itemName, rvec => rvec.IsValueDriven = isValueDriven);
     }
 
     public static bool IsValueDriven(UIMCmdPanel panel, string itemName)
@@ -376,9 +349,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void PopupEditor(UIMCmdPanel panel, string itemName)
     {
-      UIMRvec rvec = _Find<UIMRvec>(panel, itemName);
-      if (rvec != null)
-        FloatingRvecControler.Instance.PopupEditor(rvec);
+      _Do<UIMRvec>(panel, itemName, rvec => FloatingRvecControler.Instance.PopupEditor(rvec));
     }
 
     #endregion RVEC
@@ -450,16 +421,12 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void SelectorSetCurSel(UIMCmdPanel panel, string itemName, int nIndex)
     {
-      UIMSelector selector = _Find<UIMSelector>(panel, itemName);
-      if (selector != null)
-        selector.SelectedIndex = nIndex;
+      _Do<UIMSelector>(panel, itemName, selector => selector.SelectedIndex = nIndex);
     }
 
     public static void SelectorSetCurSel(UIMCmdPanel panel, string itemName, string text)
     {
-      UIMSelector selector = _Find<UIMSelector>(panel, itemName);
-      if (selector != null)
-        selector.SelectedIndex = _FindString(selector, -1, x => string.Equals(x, text, StringComparison.OrdinalIgnoreCase));
+      _Do<UIMSelector>(panel, itemName, selector => selector.SelectedIndex = _FindString(selector, -1, x => string.Equals(x, text, StringComparison.OrdinalIgnoreCase)));
     }
 
     public static int selectorGetCurSel(UIMCmdPanel panel, string itemName)
@@ -535,37 +502,27 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void SetFilled(UIMCmdPanel panel, string itemName, int nFilled)
     {
-      UIMSelectButton button = _Find<UIMSelectButton>(panel, itemName);
-      if (button != null)
-        button.Filled = nFilled;
+      _Do<UIMSelectButton>(panel, itemName, button => button.Filled = nFilled);
     }
 
     public static void SetSelectionCount(UIMCmdPanel panel, string itemName, int nCount)
     {
-      UIMSelectButton button = _Find<UIMSelectButton>(panel, itemName);
-      if (button != null)
-        button.SelectionCount = nCount;
+      _Do<UIMSelectButton>(panel, itemName, button => button.SelectionCount = nCount);
     }
 
     public static void ShowSelectionCount(UIMCmdPanel panel, string itemName, bool bShow)
     {
-      UIMSelectButton button = _Find<UIMSelectButton>(panel, itemName);
-      if (button != null)
-        button.ShowSelectionCount = bShow;
+      _Do<UIMSelectButton>(panel, itemName, button => button.ShowSelectionCount = bShow);
     }
 
     public static void ShowSelectionColor(UIMCmdPanel panel, string itemName, bool bShow)
     {
-      UIMSelectButton button = _Find<UIMSelectButton>(panel, itemName);
-      if (button != null)
-        button.ShowSelectionColor = bShow;
+      _Do<UIMSelectButton>(panel, itemName, button => button.ShowSelectionColor = bShow);
     }
 
     public static void SetSelectButtonGuidance(UIMCmdPanel panel, string itemName, UIMSelectButtonGuidance guidance)
     {
-      UIMSelectButton button = _Find<UIMSelectButton>(panel, itemName);
-      if (button != null)
-        button.Guidance = guidance;
+      _Do<UIMSelectButton>(panel, itemName, button => button.Guidance = guidance);
     }
 
     public static UIMSelectButtonPrompt GetSelectButtonPrompt(UIMCmdPanel panel, string key)
@@ -575,9 +532,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void SelectButtonAddFilter(UIMCmdPanel panel, string itemName, UIMSelectButtonFilter filter)
     {
-      UIMSelectButton button = _Find<UIMSelectButton>(panel, itemName);
-      if (button != null)
-        button.Filters.Add(filter);
+      _Do<UIMSelectButton>(panel, itemName, button => button.Filters.Add(filter));
     }
 
     public static void SelectButtonRemoveFilter(UIMCmdPanel panel, string itemName, string filterKey)
@@ -601,9 +556,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void SelectButtonActivateFilter(UIMCmdPanel panel, string itemName, string filterKey)
     {
-      UIMSelectButton button = _Find<UIMSelectButton>(panel, itemName);
-      if (button != null)
-        button.ActiveFilter = button.Filters.Find(x => x.Id == filterKey);
+      _Do<UIMSelectButton>(panel, itemName, button => button.ActiveFilter = button.Filters.Find(x => x.Id == filterKey));
     }
 
     public static List<string> SelectButtonGetAllFilters(UIMCmdPanel panel, string itemName)
@@ -618,9 +571,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void SelectButtonSetRequiredState(UIMCmdPanel panel, string itemName, int nRequireState)
     {
-      UIMSelectButton button = _Find<UIMSelectButton>(panel, itemName);
-      if (button != null)
-        button.RequiredState = nRequireState;
+      _Do<UIMSelectButton>(panel, itemName, button => button.RequiredState = nRequireState);
     }
 
     #endregion SelectButton
@@ -641,9 +592,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     public static void TableSetRequiredState(UIMCmdPanel panel, string itemName, int state)
     {
-      UIMListView listView = _Find<UIMListView>(panel, itemName);
-      if (listView != null)
-        listView.RequiredState = state;
+      _Do<UIMListView>(panel, itemName, listView => listView.RequiredState = state);
     }
 
     public static void DlgListCtrlDeleteRow(UIMCmdPanel panel, string itemName, int iRow)
