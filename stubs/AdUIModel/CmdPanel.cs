@@ -145,7 +145,6 @@ namespace Autodesk.UIModel
     public UIMItem FocusedItem { get; set; }
     public bool IsActiveTabPane { get; private set; }
     public bool CommitError { get; private set; }
-    public IKeyboardNavigationListener KeyboardNavigationListener { get; set; }
 
     public int PresetVersion { get; set; }
     public AdCmdPresetSet.EPresetValidationMode PresetValidationMode { get; set; }
@@ -456,7 +455,6 @@ namespace Autodesk.UIModel
 
   public class UIMColorTheme
   {
-    public UIModelColorThemeType ThemeType { get; set; }
     public Visibility LightVisibility { get; set; }
   }
 
@@ -483,7 +481,7 @@ namespace Autodesk.UIModel
         UIMColorTheme theme;
         if (!_Themes.TryGetValue(type, out theme))
         {
-          theme = new UIMColorTheme() { ThemeType = type, LightVisibility = Visibility.Visible };
+          theme = new UIMColorTheme() { LightVisibility = Visibility.Visible };
           _Themes.Add(type, theme);
         }
         return theme;

@@ -82,6 +82,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.Tests
       InvDialogCommTerm.Current.ItemProperties(7, "IDC_EDIT", "<PropertyObject/>");
       InvDialogCommTerm.Current.SelectionCleared(7, "IDC_SELECT");
       InvDialogCommTerm.Current.PanelAutoResize(7);
+      InvDialogCommTerm.Current.HUDActiveIndication(7, null);
 
       Assert.Equal(new[] { "EditChanged", "ItemPropertiesChanged", "ExecuteCommand", "SizeChanged" },
         _Host.Received.ConvertAll(x => x.Item1));
