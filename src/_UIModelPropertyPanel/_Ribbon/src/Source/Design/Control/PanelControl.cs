@@ -99,6 +99,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.Design
         private void _DisplayPanel(UIMCmdPanel panel)
         {
             CmdPanel.Get(CmdName).SetPanel(panel);
+            Content = CmdPanel.Get(CmdName);
         }
     }
 }
