@@ -42,8 +42,8 @@ namespace Autodesk.UIModel.UIMBinding
             new UIMItemBinding()
             {
               Item = x,
-              SourceId = rvec != null && rvec.GetValue("TriadId") != null ? UIMRvecUtil.TriadId(rvec) : x.Id,
-              Dimension = rvec != null && rvec.GetValue("TriadDimension") != null ? UIMRvecUtil.TriadDimension(rvec) : 0
+              SourceId = rvec != null ? UIMRvecUtil.TriadId(rvec) : x.Id,
+              Dimension = rvec != null ? UIMRvecUtil.TriadDimension(rvec) : 0
             }
           });
         }
@@ -77,14 +77,15 @@ namespace Autodesk.UIModel.UIMBinding
 
   public static class UIMRvecUtil
   {
+    // An rvec whose panel sets no triad is its own source, dimension 0.
     public static string TriadId(UIMRvec rvec)
     {
-      return (string)rvec.GetValue("TriadId");
+      return (string)rvec.GetValue("TriadId") ?? rvec.Id;
     }
 
     public static int TriadDimension(UIMRvec rvec)
     {
-      return (int)rvec.GetValue("TriadDimension");
+      return rvec.GetValue("TriadDimension") as int? ?? 0;
     }
 
     // The driven value being applied to the rvec, null when none is.

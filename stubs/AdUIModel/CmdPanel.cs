@@ -162,6 +162,9 @@ namespace Autodesk.UIModel
     /// </summary>
     public bool fire_NotifyEvent(EUIMNotifyCode code, UIMItem item, UIMItem cmdItem = null, UIMNotifyEventOutputBase output = null)
     {
+      // A click on an item is that item's click.
+      if (code == EUIMNotifyCode.UIMNotifCodeClick)
+        code = EUIMNotifyCode.OnCmdButtonClicked;
       if (item != null && _BlockedMessages.Contains(Tuple.Create(item.Id, code)))
         return false;
 
@@ -218,9 +221,11 @@ namespace Autodesk.UIModel
       return Preset?.SelectedPreset;
     }
 
+    // No preset id keeps the preset selected at creation.
     public void InitPresetSet(string presetId)
     {
-      Preset?.Select(presetId);
+      if (!string.IsNullOrEmpty(presetId))
+        Preset?.Select(presetId);
     }
 
     public void ApplyPreset(string presetId, string presetName, bool bForce)
@@ -351,11 +356,24 @@ namespace Autodesk.UIModel
     public bool AutoResizeAfterOversize { get; set; }
     public UIMItemCollection BreadCrumbItems { get; } = new UIMItemCollection();
 
+    public CmdPanel()
+    {
+      Focusable = true;
+    }
+
+    /// <summary>
+    /// Shows each item of the panel as a bare control whose DataContext is the item, measured at once so
+    /// that the controls are in the visual tree.
+    /// </summary>
     public void SetPanel(UIMCmdPanel panel)
     {
       CmdPanelData = panel;
       panel.UI = this;
       DataContext = panel;
+      StackPanel itemControls = new StackPanel();
+      panel.ForEach(x => itemControls.Children.Add(new Control() { DataContext = x }));
+      Content = itemControls;
+      Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
     }
 
     public void RemovePanel(UIMCmdPanel panel)
@@ -365,6 +383,7 @@ namespace Autodesk.UIModel
       panel.UI = null;
       CmdPanelData = null;
       DataContext = null;
+      Content = null;
     }
 
     public void ReadyToDisplay()

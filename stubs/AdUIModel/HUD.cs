@@ -7,6 +7,7 @@ namespace Autodesk.UIModel.HUD
   public class HUDController
   {
     bool _Created;
+    bool _FullySelected;
 
     public static HUDController Instance { get; } = new HUDController();
 
@@ -37,6 +38,7 @@ namespace Autodesk.UIModel.HUD
       _Created = false;
       IsShown = false;
       HasFocus = false;
+      _FullySelected = false;
     }
 
     public void ShowHUDWindow(bool bShow)
@@ -63,6 +65,7 @@ namespace Autodesk.UIModel.HUD
     public void SetFocusToHUD(bool bSelectAll)
     {
       HasFocus = IsShown;
+      _FullySelected = IsShown && bSelectAll;
     }
 
     public void EditorSetFontSizeScale(string fontFamily, double fontSize, double fontSizeScale)
@@ -80,7 +83,7 @@ namespace Autodesk.UIModel.HUD
 
     public bool IsFullySelected()
     {
-      return false;
+      return _FullySelected;
     }
 
     public bool HUDWantsInput()

@@ -339,14 +339,14 @@ namespace Autodesk.UIModel
     public Action Closed { get; private set; }
 
     /// <summary>
-    /// Win32 menu texts mark the access key with '&amp;', WPF with '_'.
+    /// Win32 menu texts mark the access key with '&amp;', WPF with '_'; a Win32 '&amp;&amp;' is a plain '&amp;'.
     /// </summary>
     public void EscapeWin32MenuTexts()
     {
       ForEach(x =>
       {
         if (x.Text != null)
-          x.Text = x.Text.Replace("_", "__").Replace('&', '_');
+          x.Text = string.Join("&", x.Text.Replace("_", "__").Split("&&").Select(s => s.Replace('&', '_')));
       });
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for Autodesk's AdUIModel (Autodesk.UIModel): list views, their rows, groups and row factories.
-// Rows hold their cells; sorting and grouping only keep what they are given.
+// Rows hold their cells; sorting orders the list's view; grouping only keeps what it is given.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -118,10 +118,17 @@ namespace Autodesk.UIModel
     public bool IsExpanded { get; set; }
     public string GroupId { get; private set; }
 
+    /// <summary>
+    /// Sets a cell's text; a change is told to the panel as the list's ListCellValueChanged.
+    /// </summary>
     public void SetItemText(int column, string text)
     {
-      if (column >= 0 && column < Items.Count)
+      if (column >= 0 && column < Items.Count && Items[column].Text != text)
+      {
         Items[column].Text = text;
+        GetRoot()?.fire_NotifyEvent(EUIMNotifyCode.ListCellValueChanged, ParentList, null,
+          new UIMNotifyEventParameterOutput<int, int>() { Value = ParentList.Items.IndexOf(this), Parameter = column });
+      }
     }
 
     public void ShowItem(int column, bool bVisible)
@@ -173,9 +180,16 @@ namespace Autodesk.UIModel
       return row >= 0 && row < Items.Count;
     }
 
+    /// <summary>
+    /// A change of the active row is told to the panel as ListActiveItemChanged, with the row active before.
+    /// </summary>
     public void SetActiveRow(int row)
     {
+      UIMListViewItem previousItem = ActiveItem;
+      int previousRow = ActiveItemIndex;
       ActiveItem = IsValidRowIndex(row) ? Items[row] as UIMListViewItem : null;
+      if (ActiveItem != previousItem)
+        GetRoot()?.fire_NotifyEvent(EUIMNotifyCode.ListActiveItemChanged, this, null, new UIMNotifyEventOutput<int>() { Value = previousRow });
     }
 
     public UIMListViewItem InsertRow(int row, ref string[] values)
@@ -223,11 +237,43 @@ namespace Autodesk.UIModel
     {
       ColumnDefinition.CurrentSortDescs.Clear();
       ColumnDefinition.CurrentSortDescs.AddRange(descs);
+      ListCollectionView.CustomSort = Comparer<object>.Create((x, y) => _CompareRows((UIMListViewItem)x, (UIMListViewItem)y));
     }
 
     public void ClearSorting()
     {
       ColumnDefinition.CurrentSortDescs.Clear();
+      ListCollectionView.CustomSort = null;
+    }
+
+    /// <summary>
+    /// Compares two rows by each sort description in turn: a custom sorting column asks the panel through
+    /// ListSortCallback, any other compares the cells' text.
+    /// </summary>
+    int _CompareRows(UIMListViewItem row1, UIMListViewItem row2)
+    {
+      foreach (UIMListViewColumnDefinition.SortDesc desc in ColumnDefinition.CurrentSortDescs)
+      {
+        int result;
+        if (ColumnDefinition.CustomSortingColumns.Contains(desc.Column))
+        {
+          ColumnDefinition.m_SortCallbackEventData = new UIMListViewColumnDefinition.SortCallbackEventData()
+          {
+            Column = desc.Column,
+            Row1 = Items.IndexOf(row1),
+            Row2 = Items.IndexOf(row2)
+          };
+          GetRoot()?.fire_NotifyEvent(EUIMNotifyCode.ListSortCallback, this);
+          result = ColumnDefinition.m_SortCallbackEventData.CompareResult;
+        }
+        else
+        {
+          result = string.Compare(row1.Items[desc.Column].Text, row2.Items[desc.Column].Text);
+        }
+        if (result != 0)
+          return desc.Order == UIMListViewColumnDefinition.SortDesc.EOrder.Descending ? -result : result;
+      }
+      return 0;
     }
 
     /// <summary>
