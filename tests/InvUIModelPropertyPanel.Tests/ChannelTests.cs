@@ -81,10 +81,11 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.Tests
       InvDialogCommTerm.Current.EditChanged(7, "IDC_EDIT", "12 mm");
       InvDialogCommTerm.Current.ItemProperties(7, "IDC_EDIT", "<PropertyObject/>");
       InvDialogCommTerm.Current.SelectionCleared(7, "IDC_SELECT");
+      InvDialogCommTerm.Current.SelectButtonActivateFilter(7, "IDC_SELECT", "Faces");
       InvDialogCommTerm.Current.PanelAutoResize(7);
       InvDialogCommTerm.Current.HUDActiveIndication(7, null);
 
-      Assert.Equal(new[] { "EditChanged", "ItemPropertiesChanged", "ExecuteCommand", "SizeChanged" },
+      Assert.Equal(new[] { "EditChanged", "ItemPropertiesChanged", "ExecuteCommand", "ExecuteCommand", "SizeChanged" },
         _Host.Received.ConvertAll(x => x.Item1));
       BinaryReader edit = _Host.Received[0].Item2;
       Assert.Equal(7UL, edit.ReadUInt64());
@@ -94,6 +95,12 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.Tests
       clear.ReadUInt64();
       Assert.Equal("IDC_SELECT", clear._ReadString());
       Assert.Equal("ClearSelections", clear._ReadString());
+      BinaryReader filter = _Host.Received[3].Item2;
+      filter.ReadUInt64();
+      filter._ReadString();
+      Assert.Equal("ActivateFilter", filter._ReadString());
+      Assert.Equal(1, filter.ReadInt32());
+      Assert.Equal("Faces", filter._ReadString());
     }
 
     [Fact]

@@ -155,6 +155,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
                     break;
 
                 case EUIMNotifyCode.UIMNotifCodeContextMenuOpened:
+                    this._OnContextMenuOpened(item as UIMContextMenu);
                     break;
             }
             return false;

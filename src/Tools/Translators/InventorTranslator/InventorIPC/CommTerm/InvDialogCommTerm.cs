@@ -1883,6 +1883,10 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             {
                 replies._Write(text.SelectionText);
             }
+            else
+            {
+                replies._Write(String.Empty);
+            }
         }
 
         [MessageHandlerEx]
@@ -2028,7 +2032,10 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         {
             UIMListView listView = DialogManager.Instance[hDialog].Find(itemName, false) as UIMListView;
             if (listView == null)
+            {
+                replies._Write(false);
                 return;
+            }
 
             replies._Write(listView.IsColumnVisible(column));
         }
@@ -2285,7 +2292,10 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         {
             UIMListView listView = DialogManager.Instance[hDialog].Find(itemName, false) as UIMListView;
             if (listView == null)
+            {
+                replies.Write(0);
                 return;
+            }
 
             replies.Write(listView.ColumnDefinition.CurrentSortDescs.Count);
 
@@ -2489,7 +2499,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
         public void SelectButtonActivateFilter(UInt64 hDialog, string itemName, string filter)
         {
-            ExecuteCommand(hDialog, itemName, "ActivateFilter", 0, filter);
+            ExecuteCommand(hDialog, itemName, "ActivateFilter", 1, filter);
         }
 
         public void SelectButtonGetColor(UInt64 hDialog, UIMSelectButton selectButton, UIMNotifyEventOutput<uint> selectColor)

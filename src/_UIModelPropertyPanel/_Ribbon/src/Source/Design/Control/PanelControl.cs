@@ -70,7 +70,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.Design
 
             var cmdPanelControl = Utility.FindPanel(dialogName, cmdName);
             if (cmdPanelControl != null) cmdPanelControl.DialogName = dialogName;
-            var resourceDictionary = Utility.FindCmdPanelResources(dialogName, presetName);
+            var resourceDictionary = Utility.FindCmdPanelResources(dialogName, presetName ?? cmdName);
             if (cmdPanelControl != null && resourceDictionary != null)
                 Utility.SetupUI(cmdPanelControl, resourceDictionary);
 
