@@ -48,10 +48,9 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
     }
     class DialogManager
     {
-        public static DialogManager x => _x;
-        public static DialogManager Instance => _x;
+        public static DialogManager Instance => _instance;
 
-        private static DialogManager _x = new DialogManager();
+        private static DialogManager _instance = new DialogManager();
 
         private System.Collections.Generic.Dictionary<UInt64, DialogMapItem> _Dialogs = new System.Collections.Generic.Dictionary<ulong, DialogMapItem>();
 

@@ -92,8 +92,8 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
                         break;
                     case EUIMNotifyCode.Breadcrumb_PreviewNameChange:
                         {
-                            UIMBreadCrumbItem item1 = e.TargetItem as UIMBreadCrumbItem;
-                            if (item1 != null)
+                            UIMBreadCrumbItem breadCrumbItem = e.TargetItem as UIMBreadCrumbItem;
+                            if (breadCrumbItem != null)
                             {
                                 CmdPanel panel = sender as CmdPanel;
                                 if (panel != null)
@@ -102,7 +102,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
                                     if (uiPanel != null)
                                     {
                                         DialogMapItem item = DialogManager.Instance.Find(uiPanel);
-                                        PreviewContextNameChange(item.Handle, item1.Id, e.Output as UIMNotifyEventOutput<string>);
+                                        PreviewContextNameChange(item.Handle, breadCrumbItem.Id, e.Output as UIMNotifyEventOutput<string>);
                                     }
                                 }
                             }
@@ -154,7 +154,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         [MessageHandlerEx]
         void ShowHUDDialog(bool bShow, BinaryWriter replies)
         {
-            UInt64 hHUD = (UInt64)0;// return window handle, but window handle is outside inventor main frame, it has no way to pass message
+            UInt64 hHUD = 0;// return window handle, but window handle is outside inventor main frame, it has no way to pass message
             if (HUDController.Instance.IsCreated())
             {
                 HUDController.Instance.ShowHUDWindow(bShow);
@@ -419,12 +419,12 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             p.SetBinding(Control.FontSizeProperty, bindingFontSize);
         }
 
-        Task<AdCmdPresetSetLoadResult> _LoadCmdPresetAsync(UIMCmdPanel panel, string cmdName, string panelResPath, List<PresetItemInfo> presetItems, AdCmdPresetSet.EBuiltInPresetUnits units)
+        Task<AdCmdPresetSetLoadResult> _LoadCmdPresetAsync(UIMCmdPanel panel, string dialogName, string panelResPath, List<PresetItemInfo> presetItems, AdCmdPresetSet.EBuiltInPresetUnits units)
         {
             // perform after uiPanel complete ready.
             return Task.Run(() =>
             {
-                AdCmdPresetSet cmdPresetSet = AdPresetsManager.Instance.Presets.Find(cmdName);
+                AdCmdPresetSet cmdPresetSet = AdPresetsManager.Instance.Presets.Find(dialogName);
 
                 if (cmdPresetSet != null)
                 {
@@ -727,8 +727,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         [MessageHandlerEx]
         void IsCommandContextMenuItemChecked(string cmdName, string menuItemId, BinaryWriter replies)
         {
-            bool ret = UIModel_Extensions.IsCommandContextMenuItemChecked(cmdName, menuItemId);
-            replies.Write(ret);
+            replies.Write(UIModel_Extensions.IsCommandContextMenuItemChecked(cmdName, menuItemId));
         }
 
         #endregion
@@ -891,7 +890,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         [MessageHandlerEx]
         void IsDlgItemVisible(UInt64 hDialog, string itemName, BinaryWriter replies)
         {
-            replies.Write(UIModel_Extensions.IsItemVisibile(DialogManager.Instance[hDialog], itemName));
+            replies.Write(UIModel_Extensions.IsItemVisible(DialogManager.Instance[hDialog], itemName));
         }
 
         [MessageHandlerEx]
@@ -955,9 +954,9 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         }
 
         [MessageHandlerEx]
-        void DlgItemSetReadOnly(UInt64 hDialog, string itemName, bool bReadyOnly, BinaryWriter replies)
+        void DlgItemSetReadOnly(UInt64 hDialog, string itemName, bool bReadOnly, BinaryWriter replies)
         {
-            replies.Write(UIModel_Extensions.SetItemReadOnly(DialogManager.Instance[hDialog], itemName, bReadyOnly));
+            replies.Write(UIModel_Extensions.SetItemReadOnly(DialogManager.Instance[hDialog], itemName, bReadOnly));
         }
 
         [MessageHandlerEx]
@@ -1105,8 +1104,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         [MessageHandlerEx]
         void DlgItemDeleteString(UInt64 hDialog, string itemName, int nIndex, BinaryWriter replies)
         {
-            int ret = UIModel_Extensions.SelectorDeleteItem(DialogManager.Instance[hDialog], itemName, nIndex);
-            replies.Write(ret);
+            replies.Write(UIModel_Extensions.SelectorDeleteItem(DialogManager.Instance[hDialog], itemName, nIndex));
         }
 
         [MessageHandlerEx]
@@ -1126,7 +1124,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             using (var _ = new UIMRecursiveMessageBlocker(itemName, panel, EUIMNotifyCode.Selector_SelectionChanged))
             {
                 UIModel_Extensions.SelectorSetCurSel(panel, itemName, text);
-                replies.Write(UIModel_Extensions.selectorGetCurSel(panel, itemName));
+                replies.Write(UIModel_Extensions.SelectorGetCurSel(panel, itemName));
             }
         }
 
@@ -1137,24 +1135,24 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             using (var _ = new UIMRecursiveMessageBlocker(itemName, panel, EUIMNotifyCode.Selector_SelectionChanged))
             {
                 UIModel_Extensions.SelectorSetCurSel(panel, itemName, nIndex);
-                replies.Write(UIModel_Extensions.selectorGetCurSel(panel, itemName));
+                replies.Write(UIModel_Extensions.SelectorGetCurSel(panel, itemName));
             }
         }
 
         [MessageHandlerEx]
         void DlgItemGetCurSel(UInt64 hDialog, string itemName, BinaryWriter replies)
         {
-            replies.Write(UIModel_Extensions.selectorGetCurSel(DialogManager.Instance[hDialog], itemName));
+            replies.Write(UIModel_Extensions.SelectorGetCurSel(DialogManager.Instance[hDialog], itemName));
         }
 
         [MessageHandlerEx]
         void DlgItemGetSiblings(UInt64 hDialog, string itemName, BinaryWriter replies)
         {
-            IEnumerable<string> ret1 = UIModel_Extensions.SelectorGetSiblings(DialogManager.Instance[hDialog], itemName);
-            if (ret1 != null)
+            IEnumerable<string> siblingIds = UIModel_Extensions.SelectorGetSiblings(DialogManager.Instance[hDialog], itemName);
+            if (siblingIds != null)
             {
-                replies._Write(ret1.Count());
-                foreach (string id in ret1)
+                replies._Write(siblingIds.Count());
+                foreach (string id in siblingIds)
                 {
                     replies._WriteString(id);
                 }
@@ -1168,29 +1166,25 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         [MessageHandlerEx]
         void DlgItemSetItemData(UInt64 hDialog, string itemName, int nIndex, UInt64 hData, BinaryWriter replies)
         {
-            bool ret = UIModel_Extensions.SelectorSetItemData(DialogManager.Instance[hDialog], itemName, nIndex, hData);
-            replies.Write(ret ? 0 : -1);
+            replies.Write(UIModel_Extensions.SelectorSetItemData(DialogManager.Instance[hDialog], itemName, nIndex, hData) ? 0 : -1);
         }
 
         [MessageHandlerEx]
         void DlgItemGetItemData(UInt64 hDialog, string itemName, int nIndex, BinaryWriter replies)
         {
-            UInt64 ret = UIModel_Extensions.SelectorGetItemData(DialogManager.Instance[hDialog], itemName, nIndex);
-            replies.Write(ret);
+            replies.Write(UIModel_Extensions.SelectorGetItemData(DialogManager.Instance[hDialog], itemName, nIndex));
         }
 
         [MessageHandlerEx]
         void DlgItemFindStringExact(UInt64 hDialog, string itemName, int nIndexStart, string str, BinaryWriter replies)
         {
-            int ret = UIModel_Extensions.SelectorFindStringExact(DialogManager.Instance[hDialog], itemName, nIndexStart, str);
-            replies.Write(ret);
+            replies.Write(UIModel_Extensions.SelectorFindStringExact(DialogManager.Instance[hDialog], itemName, nIndexStart, str));
         }
 
         [MessageHandlerEx]
         void DlgItemGetCount(UInt64 hDialog, string itemName, BinaryWriter replies)
         {
-            int ret = UIModel_Extensions.SelectorGetCount(DialogManager.Instance[hDialog], itemName);
-            replies.Write(ret);
+            replies.Write(UIModel_Extensions.SelectorGetCount(DialogManager.Instance[hDialog], itemName));
         }
 
         [MessageHandlerEx]
@@ -1352,14 +1346,14 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
                 return;
             }
 
-            var toolTip = Autodesk.UIModel.ModuleInterface.ResourceRetriever.Convert(stringKey, typeof(string), panel, CultureInfo.CurrentUICulture) as string;
-            if (toolTip == null)
+            var text = Autodesk.UIModel.ModuleInterface.ResourceRetriever.Convert(stringKey, typeof(string), panel, CultureInfo.CurrentUICulture) as string;
+            if (text == null)
             {
                 replies._WriteString("");
             }
             else
             {
-                replies._WriteString(toolTip);
+                replies._WriteString(text);
             }
         }
 
@@ -1731,8 +1725,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         [MessageHandlerEx]
         void HUDWantsInput(BinaryWriter replies)
         {
-            bool ret = HUDController.Instance.HUDWantsInput();
-            replies.Write(ret);
+            replies.Write(HUDController.Instance.HUDWantsInput());
         }
 
         [MessageHandlerEx]
@@ -1745,17 +1738,17 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
                 return;
             }
 
-            Visibility bHighlight = PanelHighlightManager.Instance.GetVisibility(panel.DialogName, itemName);
+            Visibility highlightVisibility = PanelHighlightManager.Instance.GetVisibility(panel.DialogName, itemName);
 
-            if (bHighlight != Visibility.Visible)
+            if (highlightVisibility != Visibility.Visible)
             {
                 UIMComplexItem foundComplexItem = panel.Find(itemName, true) as UIMComplexItem;
                 if (foundComplexItem != null)
                 {
-                    bHighlight = foundComplexItem.HighlightNew;
+                    highlightVisibility = foundComplexItem.HighlightNew;
                 }
             }
-            replies._Write(bHighlight == Visibility.Visible);
+            replies._Write(highlightVisibility == Visibility.Visible);
         }
 
         [MessageHandlerEx]
@@ -2263,7 +2256,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             string sItemName = inputs._ReadString();
             UInt32 nCount = inputs.ReadUInt32();
             var descs = new List<UIMListViewColumnDefinition.SortDesc>();
-            for (int i = 0; i < (long)nCount; i++)
+            for (int i = 0; i < nCount; i++)
             {
                 Int32 column = inputs.ReadInt32();
                 bool bAsc = inputs.ReadBoolean();
@@ -2597,15 +2590,15 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             ExecuteCommand(hDialog, rvec.Id, "LoadRVECToleranceValue", rvec.ToleranceValues.Count, joinedValues);
         }
 
-        public void IsRVECValueToleranced(UInt64 hDialog, UIMRvec rvec, UIMNotifyEventOutput<bool> fullValue)
+        public void IsRVECValueToleranced(UInt64 hDialog, UIMRvec rvec, UIMNotifyEventOutput<bool> isToleranced)
         {
-            if (rvec == null || fullValue == null)
+            if (rvec == null || isToleranced == null)
             {
                 return;
             }
 
             BinaryReader reply = ExecuteCommand(hDialog, rvec.Id, "IsRVECValueToleranced", 0, string.Empty);
-            fullValue.Value = reply.ReadBoolean();
+            isToleranced.Value = reply.ReadBoolean();
         }
 
         public void SetRVECIsToleranced(UInt64 hDialog, UIMRvec rvec, bool toleranced)

@@ -38,7 +38,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
         private object _FindFromCmdRes(UIMCmdPanel panel, string key)
         {
-            ResourceDictionary dic = DialogManager.x.Find(panel)?.CmdRes;
+            ResourceDictionary dic = DialogManager.Instance.Find(panel)?.CmdRes;
             if (dic == null)
                 return null;
 
@@ -47,7 +47,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
         private object _FindFromCmdStringRes(UIMCmdPanel panel, string key)
         {
-            ResourceDictionary dic = DialogManager.x.Find(panel)?.StringRes;
+            ResourceDictionary dic = DialogManager.Instance.Find(panel)?.StringRes;
             if (dic == null)
                 return null;
 
@@ -71,7 +71,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
         private object _FindFromGuidances(UIMCmdPanel panel, string key)
         {
-            ResourceDictionary dic = DialogManager.x.Find(panel)?.SelectButtonGuidancesRes;
+            ResourceDictionary dic = DialogManager.Instance.Find(panel)?.SelectButtonGuidancesRes;
             if (dic == null)
                 return null;
 
@@ -80,7 +80,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
         private object _FindFromPrompts(UIMCmdPanel panel, string key)
         {
-            ResourceDictionary dic = DialogManager.x.Find(panel)?.SelectButtonPromptsRes;
+            ResourceDictionary dic = DialogManager.Instance.Find(panel)?.SelectButtonPromptsRes;
             if (dic == null)
                 return null;
 

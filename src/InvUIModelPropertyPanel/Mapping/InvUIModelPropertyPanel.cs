@@ -36,7 +36,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             _HookupUICustomizationFolderChange();
 
             // Hookup Reset Layout
-            _Hookup_UI_ReseLayout();
+            _Hookup_UI_ResetLayout();
 
             return true;
         }
@@ -70,7 +70,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
             }
         }
 
-        static void _Hookup_UI_ReseLayout()
+        static void _Hookup_UI_ResetLayout()
         {
             InvRibbonUIResources.UIGlobal.UI_ResetLayout += new InvRibbonUIResources.delegate_UI_ResetLayout(_UIGlobal_UI_ResetLayout);
         }

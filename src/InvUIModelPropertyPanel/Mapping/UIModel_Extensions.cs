@@ -84,7 +84,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
       _Do<UIMItem>(panel, itemName, item => item.Visibility = bShow ? Visibility.Visible : (bCollapseIfNotShow ? Visibility.Collapsed : Visibility.Hidden));
     }
 
-    public static bool IsItemVisibile(UIMCmdPanel panel, string itemName)
+    public static bool IsItemVisible(UIMCmdPanel panel, string itemName)
     {
       return _Find<UIMItem>(panel, itemName)?.Visibility == Visibility.Visible;
     }
@@ -429,7 +429,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
       _Do<UIMSelector>(panel, itemName, selector => selector.SelectedIndex = _FindString(selector, -1, x => string.Equals(x, text, StringComparison.OrdinalIgnoreCase)));
     }
 
-    public static int selectorGetCurSel(UIMCmdPanel panel, string itemName)
+    public static int SelectorGetCurSel(UIMCmdPanel panel, string itemName)
     {
       return _Find<UIMSelector>(panel, itemName)?.SelectedIndex ?? CB_ERR;
     }

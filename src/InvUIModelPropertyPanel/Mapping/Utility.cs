@@ -187,11 +187,11 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
     #endregion Generic/GenericRes.xaml
 
-    static ResourceDictionary _LoadResourcesIfNull(ref ResourceDictionary input, string resourePath)
+    static ResourceDictionary _LoadResourcesIfNull(ref ResourceDictionary input, string resourcePath)
     {
       if (input == null)
       {
-        Uri resourceLocator = new Uri(resourePath, UriKind.RelativeOrAbsolute);
+        Uri resourceLocator = new Uri(resourcePath, UriKind.RelativeOrAbsolute);
         input = Application.LoadComponent(resourceLocator) as ResourceDictionary;
       }
       return input;

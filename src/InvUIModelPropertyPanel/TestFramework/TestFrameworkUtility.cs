@@ -71,7 +71,7 @@ namespace Autodesk.Inventor.IPC.TestFramework
             }
         }
 
-        private static void InvokeMethod(string methodName, object[] p)
+        private static void InvokeMethod(string methodName, object[] parameters)
         {
             UIMCmdPanel CmdPanelData = CmdPanel.Get(COMMAND_DIALOG_CATEGORY).CmdPanelData;
             if (CmdPanelData == null)
@@ -80,7 +80,7 @@ namespace Autodesk.Inventor.IPC.TestFramework
             MethodInfo method = CmdPanelData.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
             if (null != method)
             {
-                method.Invoke(CmdPanelData, p);
+                method.Invoke(CmdPanelData, parameters);
             }
         }
 
@@ -100,8 +100,7 @@ namespace Autodesk.Inventor.IPC.TestFramework
                 docEl.SetAttribute("Value", "1");
                 docEl.SetAttribute("ValueSpecified", "1");
                 pXmlDoc.AppendChild(docEl);
-                string Properties = pXmlDoc.InnerXml;
-                DlgItemSetProperties(checkBoxButton.Id, Properties);
+                DlgItemSetProperties(checkBoxButton.Id, pXmlDoc.InnerXml);
                 return;
             }
             else
@@ -141,8 +140,7 @@ namespace Autodesk.Inventor.IPC.TestFramework
                                 childEl.AppendChild(itemEl);
                             }
 
-                            string Properties = pXmlDoc.InnerXml;
-                            DlgItemSetProperties(sel.Id, Properties);
+                            DlgItemSetProperties(sel.Id, pXmlDoc.InnerXml);
                         }
                     }
                     return;
@@ -176,8 +174,7 @@ namespace Autodesk.Inventor.IPC.TestFramework
                 subNode.SetAttribute("RawDrivenValue", rawValue);
                 docEl.AppendChild(subNode);
                 pXmlDoc.AppendChild(docEl);
-                string Properties = pXmlDoc.InnerXml;
-                DlgItemSetProperties(triadId, Properties);
+                DlgItemSetProperties(triadId, pXmlDoc.InnerXml);
                 return;
             }
         }
@@ -196,7 +193,7 @@ namespace Autodesk.Inventor.IPC.TestFramework
                 // when properties changes such bindings are needed to update controls
                 UIMItemBindingUtil.CreateDefaultBindings(pnl);
 
-                DialogMapItem dlgItem = DialogManager.x.Find(pnl);
+                DialogMapItem dlgItem = DialogManager.Instance.Find(pnl);
 
                 UIMItemBindingUtil.BindToPropertyObject(pnl, sourceId, properties, dlgItem.CmdRes);
             }
