@@ -61,7 +61,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
         private void _HostCmdPanel(CmdPanel p, string hostName)
         {
             _source = InterOper.CreateHostWindow(hostName, 0);
-            _source.RootVisual = p as Visual;
+            _source.RootVisual = p;
             _source.SizeToContent = SizeToContent.WidthAndHeight;
             _source.AutoResized += Hwnd_AutoResized;
         }
@@ -94,7 +94,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel
 
         private IntPtr _messageHandler(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
-            if (msg == 0x7 /*WM_SETFOCUS*/ && _SetKeyboardFocusToLogicFocusedUIElement())
+            if (msg == WIN32_MSG_IDs.WM_SETFOCUS && _SetKeyboardFocusToLogicFocusedUIElement())
             {
                 handled = true;
                 return IntPtr.Zero;

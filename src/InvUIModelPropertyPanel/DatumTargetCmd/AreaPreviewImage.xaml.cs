@@ -33,8 +33,8 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.DatumTargetCmd
                 return;
             }
 
-            if (uimRvecControl.DataContext is UIMItem uIMItem) {
-                uIMItem.Visibility = uimRvecControl.Visibility;
+            if (uimRvecControl.DataContext is UIMItem uimItem) {
+                uimItem.Visibility = uimRvecControl.Visibility;
             }
         }
     }

@@ -32,11 +32,9 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.Design
             dlg.Filter = "XAML Files (*.xaml)|*.xaml|XML Files (*.xml)|*.xml|All Files|*.*";
             dlg.DefaultExt = ".xaml";
 
-            bool? result = dlg.ShowDialog();
-            if (result == true)
+            if (dlg.ShowDialog() == true)
             {
-                string filename = dlg.FileName;
-                _FileNameBox.Text = filename;
+                _FileNameBox.Text = dlg.FileName;
                 _Refresh();
             }
         }

@@ -97,8 +97,8 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.FilletCmd
 
             if (PanelModel.FindItem(item => item.Id == VariableSetListName) is not UIMListView variableSetList 
                 || PanelModel.FindItem(item => item.Id == VariablePointListName) is not UIMListView variablePointList
-                || PanelModel.FindItem(item => item.Id == SetbackVertexListName) is not UIMListView variableVertexList
-                || PanelModel.FindItem(item => item.Id == SetbackEdgeListName) is not UIMListView variableEdgeSetbackList) {
+                || PanelModel.FindItem(item => item.Id == SetbackVertexListName) is not UIMListView setbackVertexList
+                || PanelModel.FindItem(item => item.Id == SetbackEdgeListName) is not UIMListView setbackEdgeList) {
                 return false;
             }
 
@@ -109,7 +109,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.FilletCmd
                 }
 
                 if (rowButton.Id == SetbackVertexPlusBtnName) {
-                    return TabToRowSetback(variableVertexList, variableEdgeSetbackList, 0);
+                    return TabToRowSetback(setbackVertexList, setbackEdgeList, 0);
                 }
             }
             else if (focusedElement.DataContext is UIMItem rowItem) {
@@ -120,9 +120,9 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.FilletCmd
                         return TabToRowVariable(variableSetList, variablePointList, rowIndex + 1);
                     }
 
-                    if (row.ParentList == variableVertexList) {
-                        int rowIndex = variableVertexList.ListCollectionView.IndexOf(row);
-                        return TabToRowSetback(variableVertexList, variableEdgeSetbackList, rowIndex + 1);
+                    if (row.ParentList == setbackVertexList) {
+                        int rowIndex = setbackVertexList.ListCollectionView.IndexOf(row);
+                        return TabToRowSetback(setbackVertexList, setbackEdgeList, rowIndex + 1);
                     }
                 }
             }

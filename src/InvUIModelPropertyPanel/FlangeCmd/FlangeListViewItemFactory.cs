@@ -13,12 +13,11 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.FlangeCmd
         public override UIMListViewItem CreateRow(UIMListView listView)
         {
             UIMListViewColumnDefinition columnDefinition = listView.ColumnDefinition;
-            UIMListViewItemWithDetail uiListViewItem = new UIMListViewItemWithDetail()
+            UIMListViewItem item = new UIMListViewItemWithDetail()
             {
                 DetailStartIndex = columnDefinition.DetailStartsIndex,
                 ClickRowToExpand = columnDefinition.ClickRowToExpand
             };
-            UIMListViewItem item = uiListViewItem;
             _InitializeRowItem(listView, ref item);
             return item;
         }

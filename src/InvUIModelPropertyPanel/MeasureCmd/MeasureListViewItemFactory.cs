@@ -25,7 +25,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.MeasureCmd
                 item.SetGroupValues(listView.Id + "_TEST_GROUP", groupData);
             }
             string[] lastData = new string[] { "Property outside", "0.25 in", "0.635 cm" };
-            UIMListViewItem lastItem = Instance.CreateTestItem(listView, ref lastData);
+            Instance.CreateTestItem(listView, ref lastData);
         }
 
         public override string GetMetaItemName(UIMListView listView, string key)
