@@ -87,7 +87,9 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.Design
         {
             try
             {
-                var cmdPanel = XamlReader.Load(XmlReader.Create(CmdName)) as UIMCmdPanel;
+                UIMCmdPanel cmdPanel;
+                using (var reader = XmlReader.Create(CmdName))
+                    cmdPanel = XamlReader.Load(reader) as UIMCmdPanel;
                 _DisplayPanel(cmdPanel);
             }
             catch(Exception ex)

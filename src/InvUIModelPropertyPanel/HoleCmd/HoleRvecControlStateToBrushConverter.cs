@@ -31,14 +31,14 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.HoleCmd
                 values[0] == DependencyProperty.UnsetValue ||
                 values[1] == null || 
                 values[1] == DependencyProperty.UnsetValue ||
-                (values.Length == 4 && values[3] == DependencyProperty.UnsetValue))
+                (values.Length == 4 && (values[3] == null || values[3] == DependencyProperty.UnsetValue)))
             {
-                return Visibility.Hidden;
+                return DependencyProperty.UnsetValue;
             }
 
             bool isEnabled = (bool)values[0];
             bool isFocused = (bool)values[1];
-            bool isMouseOver = (bool)values[2];
+            bool isMouseOver = values[2] != null && values[2] != DependencyProperty.UnsetValue && (bool)values[2];
 
             if (values.Length == 4 && !(bool)values[3])
             {
@@ -88,7 +88,7 @@ namespace Autodesk.Inventor.UIModel.PropertyPanel.HoleCmd
                 values[1] == null ||
                 values[1] == DependencyProperty.UnsetValue)
             {
-                return Visibility.Hidden;
+                return DependencyProperty.UnsetValue;
             }
 
             bool isEnabled = (bool)values[0];
